@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace Game.UI
+{
+	public class UIStorePageButton : MonoBehaviour
+	{
+		public UIStorePageType TabType;
+
+		private UIMultiSpriteImageButton m_button;
+
+		private void Start()
+		{
+			m_button = GetComponent<UIMultiSpriteImageButton>();
+			UISingletonHudWindow<UIStoreManager>.Instance.OnPageChanged += OnPageChanged;
+			// Apply the current page now so the toggle is right before any page change has been
+			// raised.
+			OnPageChanged(UISingletonHudWindow<UIStoreManager>.Instance.Page);
+		}
+
+		private void OnClick()
+		{
+			UISingletonHudWindow<UIStoreManager>.Instance.Page = TabType;
+		}
+
+		private void OnPageChanged(UIStorePageType page)
+		{
+			m_button.SetToggleStateNoCallback(page == TabType);
+		}
+	}
+}
