@@ -1,6 +1,5 @@
 using Articy.Unity.Interfaces;
 using Game.GameData;
-using Game.Math;
 using JetBrains.Annotations;
 using MsgPack;
 using Newtonsoft.Json;
