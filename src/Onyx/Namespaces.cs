@@ -10,3 +10,7 @@ namespace OEIFormats.FlowCharts
 namespace OEIFormats.Kismet
 {
 }
+
+namespace Game.AI
+{
+}
