@@ -13,6 +13,7 @@ namespace Example
         {
             SceneManager.LoadScene("Example");
             AfflictionExample.Run();
+            ShipsExample.Run();
         }
 
         public static void Title(string title)
