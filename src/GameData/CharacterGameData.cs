@@ -54,5 +54,10 @@ namespace Game.GameData
         {
             return GameDataManager.GetGameDataObjects<CharacterClassGameData>();
         }
+
+        public static List<ItemGameData> GetAllTalkingItems()
+        {
+            return GameDataManager.GetGameDataObjects<ItemGameData>().FindAll(item => item.GetComponent<TalkingItemComponent>() != null);
+        }
     }
 }
