@@ -15,6 +15,7 @@ namespace Example
             AfflictionExample.Run();
             GameDataExample.Run();
             ShipsExample.Run();
+            TalkingItemExample.Run();
         }
 
         public static void Title(string title)
