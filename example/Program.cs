@@ -16,6 +16,7 @@ namespace Example
             GameDataExample.Run();
             ShipsExample.Run();
             TalkingItemExample.Run();
+            StoreExample.Run();
         }
 
         public static void Title(string title)

@@ -12,5 +12,15 @@ namespace Game
             base.OnyxAwake();
             GameState.PlayerCharacter = this;
         }
+
+        public PlayerInventory Inventory
+        {
+            get { return GetComponent<PlayerInventory>(); }
+        }
+
+        public bool CanAfford(int cost)
+        {
+            return Inventory.Money >= cost;
+        }
     }
 }
