@@ -14,6 +14,7 @@ namespace Example
             SceneManager.LoadScene("Example");
             AfflictionExample.Run();
             GameDataExample.Run();
+            TacticalExample.Run();
         }
 
         public static void Title(string title)

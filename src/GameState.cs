@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Onyx;
 
 namespace Game
@@ -32,6 +33,8 @@ namespace Game
         private int m_multiSamples = 1;
 
         public event Action<int> OnMultiSamplesChanged;
+
+        public readonly List<GameData.GodChallengeGameData> EnabledGodChallenges = new List<GameData.GodChallengeGameData>();
 
         public int MultiSamples
         {

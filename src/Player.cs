@@ -12,5 +12,10 @@ namespace Game
             base.OnyxAwake();
             GameState.PlayerCharacter = this;
         }
+
+        public void CancelAction(UnityEngine.GameObject character)
+        {
+            character.GetComponent<Game.AI.AIController>().BehaviorStack.CurrentBehavior.CurrentState = null;
+        }
     }
 }

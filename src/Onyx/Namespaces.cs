@@ -10,7 +10,3 @@ namespace OEIFormats.FlowCharts
 namespace OEIFormats.Kismet
 {
 }
-
-namespace Game.AI
-{
-}
