@@ -17,6 +17,7 @@ namespace Example
             ShipsExample.Run();
             TalkingItemExample.Run();
             StoreExample.Run();
+            TacticalExample.Run();
         }
 
         public static void Title(string title)

@@ -1,4 +1,6 @@
+using Game.AI;
 using Onyx;
+using UnityEngine;
 
 namespace Game
 {
@@ -21,6 +23,11 @@ namespace Game
         public bool CanAfford(int cost)
         {
             return Inventory.Money >= cost;
+        }
+
+        public void CancelAction(GameObject character)
+        {
+            character.GetComponent<AIController>().BehaviorStack.CurrentBehavior.CurrentState = null;
         }
     }
 }

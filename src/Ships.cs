@@ -57,11 +57,6 @@ namespace Game.GameData
     }
 }
 
-// Named by src/ShipSpawner.cs; its types come with the tactical area.
-namespace Game.AI
-{
-}
-
 namespace Game
 {
     public enum ShipColorType
