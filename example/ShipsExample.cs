@@ -41,7 +41,7 @@ namespace Example
             Print("brigantine, DisplayShipName false", brigPlate);
             var dataPlate = Plate();
             dataPlate.SetShipConfiguration(null, brig, false);
-            Print("wrong input: data named as its type (no render)", dataPlate);
+            Print("wrong input, data whose name equals its type: not rendered, the label keeps the last name", dataPlate);
             GameState.Option.MultiSamples = 4;
             Console.WriteLine("multisamples 4: antiAliasing " + ((RenderTexture)playerPlate.GetComponent<MeshRenderer>().material.mainTexture).antiAliasing);
             GameState.Option.MultiSamples = 1;

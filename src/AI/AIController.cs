@@ -56,11 +56,13 @@ namespace Game.AI
 
         protected override void OnyxEnable()
         {
+            base.OnyxEnable();
             PartyManager.Instance.ActiveParty.Add(this);
         }
 
         protected override void OnyxDisable()
         {
+            base.OnyxDisable();
             PartyManager.Instance.ActiveParty.Remove(this);
         }
     }
