@@ -63,7 +63,11 @@ namespace Game.AI
         protected override void OnyxDisable()
         {
             base.OnyxDisable();
-            PartyManager.Instance.ActiveParty.Remove(this);
+            // On a scene unload the manager may already be gone.
+            if (PartyManager.Instance != null)
+            {
+                PartyManager.Instance.ActiveParty.Remove(this);
+            }
         }
     }
 }
