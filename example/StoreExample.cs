@@ -91,7 +91,7 @@ namespace Example
             melder.ClearButton.gameObject.SendMessage("OnClick");
             printMelder("clear clicked");
             melder.CancelMeld();
-            Console.WriteLine("cancelled: sleeve " + Names(melder.SleeveGrid.Inventory) + ", vendor " + Names(vendorInventory));
+            Console.WriteLine("cancelled: sleeve " + Names(melder.SleeveGrid.Inventory) + ", inventory " + Names(player.Inventory) + ", vendor " + Names(vendorInventory));
 
             Program.Title("Pet sacrifice (UIStorePetSacrificePage)");
             var sacrificePage = new GameObject("Pet Sacrifice Page");

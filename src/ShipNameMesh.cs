@@ -27,6 +27,8 @@ namespace Game
 
             gameObject.layer = LayerUtility.DynamicsNoShadowLayerIndex;
 
+            // Removed first so that enabling again does not subscribe twice.
+            GameState.Option.OnMultiSamplesChanged -= OnMultiSamplesChanged;
             GameState.Option.OnMultiSamplesChanged += OnMultiSamplesChanged;
 
             RefreshNameVisibility();
@@ -76,11 +78,14 @@ namespace Game
 
         private void OnMultiSamplesChanged(int value)
         {
-            // Only a created texture takes the new sample count; one not yet made picks it up from
-            // the options when generated.
+            // A created texture can't change its sample count, so it is released, made again and
+            // redrawn; one not yet made picks it up from the options when generated.
             if (m_namePlateRenderTexture != null && m_namePlateRenderTexture.IsCreated())
             {
+                m_namePlateRenderTexture.Release();
                 m_namePlateRenderTexture.antiAliasing = value;
+                m_namePlateRenderTexture.Create();
+                ApplyNamePlateRenderTexture();
             }
         }
 

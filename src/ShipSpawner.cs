@@ -221,6 +221,10 @@ namespace Game
         {
             for (int i = 0; i < ShipSpawns.Count; i++)
             {
+                // Entries without a spawn point are skipped, as in PreactivateRoutine.
+                if (ShipSpawns[i].SpawnPoint == null)
+                    continue;
+
                 IEnumerator routine = ShipSpawns[i].SpawnShipRoutine(true);
                 while (routine.MoveNext())
                 {

@@ -342,7 +342,11 @@ public class TalkingItemManager : SingletonBehavior<TalkingItemManager>, IPersis
                             {
                                 //doesn't exist in the scene?
                                 equip.TalkingItem = AddTalkingItem(equip, talkingItemComponent);
-                                equip.TalkingItem.Item = equip;
+                                // Null when the prefab is empty or fails to load.
+                                if (equip.TalkingItem != null)
+                                {
+                                    equip.TalkingItem.Item = equip;
+                                }
                                 continue;
                             }
                         }

@@ -70,12 +70,14 @@ namespace Game.Tests
             var point = new GameObject("Point");
             point.transform.position = new Vector3(0f, 0f, 10f);
             var spawner = new GameObject("Spawner").AddComponent<ShipSpawner>();
+            // An entry without a spawn point is skipped and the next one still spawns.
+            spawner.ShipSpawns.Add(new ShipSpawnPoint { SpawnType = ShipSpawnType.Player });
             spawner.ShipSpawns.Add(new ShipSpawnPoint { SpawnType = ShipSpawnType.Player, SpawnPoint = point.transform, AnchorType = ShipSpawnAnchorType.Bow });
 
             Time.Frame(0.1f);
             Assert.Equal(2, SceneManager.sceneCount);
             Assert.Equal("OpenSea_NativeAssets_Sloop", SceneManager.GetSceneAt(1).name);
-            var ship = spawner.ShipSpawns[0].SpawnedShip;
+            var ship = spawner.ShipSpawns[1].SpawnedShip;
             Assert.Equal(5f, ship.transform.position.z);
             Assert.Same(spawner.transform, ship.transform.parent);
 

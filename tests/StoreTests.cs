@@ -87,6 +87,20 @@ namespace Game.Tests
             Assert.False(page.MeldButton.IsEnabled);
             page.Meld();
             Assert.Single(stash.ItemList);
+
+            // Showing the page again gives the sleeved pet back to the player, not the vendor.
+            go.SetActive(false);
+            go.SetActive(true);
+            Assert.Equal("Fox", GameState.PlayerCharacter.Inventory.ItemList.Single().GetName());
+            Assert.Equal(2, vendorInventory.ItemList.Count);
+
+            // A bonus item that is not equippable has no mods but is still melded.
+            GameState.PlayerCharacter.Inventory.Money = 1500;
+            page.SleeveGrid.Inventory.AddItem(Allocate("Pet_Owl"));
+            page.BonusGrid.Inventory.AddItem(ItemManager.Allocate(new ItemGameData { DisplayName = "Pebble" }));
+            page.Meld();
+            Assert.Equal(2, stash.ItemList.Count);
+            Assert.Equal(4, vendorInventory.ItemList.Count);
         }
 
         [Fact]

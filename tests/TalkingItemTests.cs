@@ -50,6 +50,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoadOfAMissingObjectWithAnEmptyPrefabRegistersNothing()
+        {
+            var data = new WeaponGameData { Components = { new TalkingItemComponent { TalkingItemPrefab = "", ItemGuidString = Guid.NewGuid().ToString() } } };
+            var weapon = (Weapon)ItemManager.Allocate(data);
+            var save = new MemoryStream();
+            var writer = new BinaryWriter(save);
+            writer.Write(1);
+            writer.Write(weapon.GetUniqueID().ToByteArray());
+            writer.Write(1);
+            writer.Write(Guid.NewGuid().ToByteArray());
+            var manager = new GameObject("M").AddComponent<TalkingItemManager>();
+
+            manager.Load(new BinaryReader(new MemoryStream(save.ToArray())), 2);
+            manager.PostLoad();
+            Assert.Null(weapon.TalkingItem);
+            Assert.Empty(manager.TalkingItems);
+        }
+
+        [Fact]
         public void Version1IsReadPastItsEquippablesAndVersion3Throws()
         {
             var save = new MemoryStream();

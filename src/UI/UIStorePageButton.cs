@@ -17,6 +17,15 @@ namespace Game.UI
 			OnPageChanged(UISingletonHudWindow<UIStoreManager>.Instance.Page);
 		}
 
+		private void OnDestroy()
+		{
+			// The store manager can outlive its tabs, or be gone first when the scene unloads.
+			if (UISingletonHudWindow<UIStoreManager>.Instance)
+			{
+				UISingletonHudWindow<UIStoreManager>.Instance.OnPageChanged -= OnPageChanged;
+			}
+		}
+
 		private void OnClick()
 		{
 			UISingletonHudWindow<UIStoreManager>.Instance.Page = TabType;

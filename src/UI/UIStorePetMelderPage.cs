@@ -193,7 +193,8 @@ namespace Game.UI
 					// itself goes to the vendor's inventory.
 					var item = bonusItem.RemoveItem(bonusItem.ItemList[i]);
 					var equip = item as Equippable;
-					for (var j = 0; j < equip.AttachedItemMods.Count; j++)
+					// Only an equippable bonus item has mods to copy.
+					for (var j = 0; equip != null && j < equip.AttachedItemMods.Count; j++)
 					{
 						meldedEquip.AttachItemMod(equip.AttachedItemMods[j].ItemModData);
 					}
@@ -238,7 +239,7 @@ namespace Game.UI
 			for (var i = inventory.ItemList.Count - 1; i >= 0; i--)
 			{
 				var item = inventory.RemoveItem(inventory.ItemList[i]);
-				var leftovers = melderInventory.AddItem(item);
+				var leftovers = playerInventory.AddItem(item);
 				if (leftovers != null)
 				{
 					Debug.LogError(string.Concat(new object[]
