@@ -68,10 +68,10 @@ namespace Game
 		}
 		static public RenderTexture GenerateTexture( string name, Color color, RenderTexture renderTexture )
 		{
-			return GetNameGenerator().GeneratorTextureInternal(name, color, renderTexture);
+			return GetNameGenerator().GenerateTextureInternal(name, color, renderTexture);
 		}
 
-		RenderTexture GeneratorTextureInternal( string name, Color color, RenderTexture renderTexture)
+		RenderTexture GenerateTextureInternal( string name, Color color, RenderTexture renderTexture)
 		{   
             gameObject.SetActive(true);
 
