@@ -164,8 +164,8 @@ public class TalkingItemManager : SingletonBehavior<TalkingItemManager>, IPersis
         m_serializedTalkingItemEquippables.Clear();
         // Version 1 wrote each equippable in full as version, type guid, then its data. Each one
         // is loaded here so the reader reaches the object ids that follow.
-        int gemsCount = PersistentUtils.ReadInt(reader);
-        for (int i = 0 ; i < gemsCount ; ++i)
+        int equippablesCount = PersistentUtils.ReadInt(reader);
+        for (int i = 0 ; i < equippablesCount ; ++i)
         {
             int version = PersistentUtils.ReadInt(reader);
             System.Guid guid = PersistentUtils.ReadGuid(reader);
