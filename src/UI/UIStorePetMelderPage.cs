@@ -63,7 +63,7 @@ namespace Game.UI
 			CancelMeld();
 		}
 
-		private void Refresh(BaseInventory obj)
+		private void Refresh(BaseInventory inventory)
 		{
 			Refresh();
 		}
@@ -93,12 +93,12 @@ namespace Game.UI
 			MeldButton.SetEnabled(!sleeveItem.IsEmpty() && CanAfford());
 		}
 
-		private void OnSleeveAdded(BaseInventory arg1, Item item)
+		private void OnSleeveAdded(BaseInventory inventory, Item item)
 		{
 			InputField.text = item.GetName();
 		}
 
-		private void OnBonusAdded(BaseInventory arg1, Item item)
+		private void OnBonusAdded(BaseInventory inventory, Item item)
 		{
 			//get item mod text
 			var equippable = item as Equippable;

@@ -18,8 +18,8 @@ namespace Game.UI
 
 		private StashInventory m_playerInventory;
 		private BaseInventory toSacItems;
-		private BaseInventory melderInventory;
-		private PetSacrificer melder;
+		private BaseInventory sacrificerInventory;
+		private PetSacrificer sacrificer;
 
 		protected override void OnyxAwake()
 		{
@@ -39,7 +39,7 @@ namespace Game.UI
 			SacrificePet.Inventory.OnChanged.Unsubscribe(Refresh);
 		}
 
-		private void OnSacrifice(BaseInventory arg1, Item item)
+		private void OnSacrifice(BaseInventory inventory, Item item)
 		{
 			// Labels are filled only when an item is added; Refresh clears them once the slot is
 			// empty.
@@ -58,7 +58,7 @@ namespace Game.UI
 
 		}
 
-		private void Refresh(BaseInventory obj)
+		private void Refresh(BaseInventory inventory)
 		{
 			Refresh();
 		}
@@ -116,7 +116,7 @@ namespace Game.UI
 
 		public void Sacrifice()
 		{
-			if (!melder)
+			if (!sacrificer)
 			{
 				return;
 			}
@@ -127,7 +127,7 @@ namespace Game.UI
 				var item = toSacItems.ItemList[i];
 				// The item leaves the slot only after the vendor inventory accepts it. Anything
 				// AddItem hands back is destroyed.
-				var failed = melderInventory.AddItem(item);
+				var failed = sacrificerInventory.AddItem(item);
 				if (failed == null)
 				{
 					toSacItems.RemoveItem(item);
@@ -142,7 +142,7 @@ namespace Game.UI
 
 		public void CancelSacrifice()
 		{
-			if (!melder)
+			if (!sacrificer)
 			{
 				return;
 			}
@@ -168,11 +168,11 @@ namespace Game.UI
 
 		public void Set(PetSacrificer vendor)
 		{
-			melder = vendor;
-			melderInventory = ComponentUtils.GetComponent<BaseInventory>(vendor);
-			if (melderInventory != null)
+			sacrificer = vendor;
+			sacrificerInventory = ComponentUtils.GetComponent<BaseInventory>(vendor);
+			if (sacrificerInventory != null)
 			{
-				//the melder has a store inventory
+				//the sacrificer has a store inventory
 			}
 		}
 	}
