@@ -80,7 +80,7 @@ public class TacticalModeManager : SingletonBehavior<TacticalModeManager>, IPers
 	
 	public static bool IsTacticalModeEnabled
 	{
-		get{return SingletonBehavior<TacticalModeManager>.Instance != null && SingletonBehavior<TacticalModeManager>.Instance.Mode != GameData.TacticalMode.Disabled;}
+		get{return Instance != null && Instance.Mode != GameData.TacticalMode.Disabled;}
 
 	}
 	

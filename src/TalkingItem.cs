@@ -13,7 +13,7 @@ namespace Game
 /// scripts, and saves whether it wants to talk.
 /// </summary>
 [System.Serializable]
-[ScriptEventTypeAttribute(ScriptEvent.ScriptEvents.OnTalkingItemKill,
+[ScriptEventType(ScriptEvent.ScriptEvents.OnTalkingItemKill,
 							ScriptEvent.ScriptEvents.OnTalkingItemEquip,
 							ScriptEvent.ScriptEvents.OnTalkingItemUnequip)]
 public class TalkingItem :
@@ -88,7 +88,7 @@ public class TalkingItem :
     public void StartConversation(GameObject user)
     {
         if (!DataReference.IsNullOrEmpty(Conversation))
-            SingletonBehavior<ConversationManager>.Instance.StartConversation(Conversation.ID, gameObject);
+            ConversationManager.Instance.StartConversation(Conversation.ID, gameObject);
     }
 
     public int GetSoulbindStage()
@@ -120,7 +120,7 @@ public class TalkingItem :
         {
             return;
         }
-        SingletonBehavior<ChatterManager>.Instance.StartSoundSetChatter(ChatterEventType.Kill, gameObject, false);
+        ChatterManager.Instance.StartSoundSetChatter(ChatterEventType.Kill, gameObject, false);
 
         if (m_scriptEvent)
         {
@@ -134,7 +134,7 @@ public class TalkingItem :
         {
             return;
         }
-        SingletonBehavior<ChatterManager>.Instance.StartSoundSetChatter(ChatterEventType.AttackGrunt, gameObject, false);
+        ChatterManager.Instance.StartSoundSetChatter(ChatterEventType.AttackGrunt, gameObject, false);
 
     }
 
@@ -147,7 +147,7 @@ public class TalkingItem :
 
         if(args.Damage.IsCriticalHit)
         {
-            SingletonBehavior<ChatterManager>.Instance.StartSoundSetChatter(ChatterEventType.CriticalHit, gameObject, false);
+            ChatterManager.Instance.StartSoundSetChatter(ChatterEventType.CriticalHit, gameObject, false);
         }
 
     }
@@ -163,7 +163,7 @@ public class TalkingItem :
         int accRating = args.Damage.AccuracyRating - args.Damage.DefenseRating;
         if(args.Damage.RawHitRoll + accRating < 0)
         {
-            SingletonBehavior<ChatterManager>.Instance.StartSoundSetChatter(ChatterEventType.CriticalMiss, gameObject, false);
+            ChatterManager.Instance.StartSoundSetChatter(ChatterEventType.CriticalMiss, gameObject, false);
         }
     }
 

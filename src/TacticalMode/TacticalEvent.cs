@@ -4,7 +4,7 @@ using System;
 
 namespace Game.TacticalMode
 {
-    [SerializableAttribute]
+    [Serializable]
     public abstract class TacticalEvent
     {
         public readonly AIController Actor;

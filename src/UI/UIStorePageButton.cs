@@ -11,24 +11,24 @@ namespace Game.UI
 		private void Start()
 		{
 			m_button = GetComponent<UIMultiSpriteImageButton>();
-			UISingletonHudWindow<UIStoreManager>.Instance.OnPageChanged += OnPageChanged;
+			UIStoreManager.Instance.OnPageChanged += OnPageChanged;
 			// Apply the current page now so the toggle is right before any page change has been
 			// raised.
-			OnPageChanged(UISingletonHudWindow<UIStoreManager>.Instance.Page);
+			OnPageChanged(UIStoreManager.Instance.Page);
 		}
 
 		private void OnDestroy()
 		{
 			// The store manager can outlive its tabs, or be gone first when the scene unloads.
-			if (UISingletonHudWindow<UIStoreManager>.Instance)
+			if (UIStoreManager.Instance)
 			{
-				UISingletonHudWindow<UIStoreManager>.Instance.OnPageChanged -= OnPageChanged;
+				UIStoreManager.Instance.OnPageChanged -= OnPageChanged;
 			}
 		}
 
 		private void OnClick()
 		{
-			UISingletonHudWindow<UIStoreManager>.Instance.Page = TabType;
+			UIStoreManager.Instance.Page = TabType;
 		}
 
 		private void OnPageChanged(UIStorePageType page)

@@ -242,12 +242,7 @@ namespace Game.UI
 				var leftovers = playerInventory.AddItem(item);
 				if (leftovers != null)
 				{
-					Debug.LogError(string.Concat(new object[]
-					{
-						"Failed to Put item ",
-						item.ItemData.DebugName,
-						" back into player inventory. The item was lost!"
-					}));
+					Debug.LogError("Failed to Put item " + item.ItemData.DebugName + " back into player inventory. The item was lost!");
 					leftovers.Destroy();
 					leftovers = null;
 				}

@@ -154,12 +154,7 @@ namespace Game.UI
 				var leftover = m_playerInventory.AddItem(item);
 				if (leftover != null)
 				{
-					Debug.LogError(string.Concat(new object[]
-					{
-						"Failed to Put item ",
-						item.ItemData.DebugName,
-						" back into player inventory. The item was lost!"
-					}));
+					Debug.LogError("Failed to Put item " + item.ItemData.DebugName + " back into player inventory. The item was lost!");
 					leftover.Destroy();
 					leftover = null;
 				}
