@@ -34,10 +34,6 @@ public class TacticalModeManager : SingletonBehavior<TacticalModeManager>, IPers
 	
 	public static readonly float MovementTimePerRound = 3f;
 	public static readonly float EffectTimePerRound = 5f;
-	/// <summary>
-	/// Seconds per round, used to turn durations into rounds and to sort casts into immediate or
-	/// long.
-	/// </summary>
 	public static readonly float ImmediateTimeThreshold = 1.0f;//cast time less than this doesn't enter long cast state
 	
 	public GameData.TacticalMode Mode
